@@ -18,12 +18,13 @@ public class ClashTests
         attacker = Host.BuildPlayer("Attacker", 0f, 1);
     }
 
-    private Collision Strike(Player defender, Vector3 hit)
+    private Collision Send(Collision collision)
     {
-        Collision collision = Host.Contact(defender.weapon, hit);
         attacker.weapon.gameObject.SendMessage("OnCollisionEnter", collision);
         return collision;
     }
+
+    private Collision Strike(Player defender, Vector3 hit) => Send(Host.Contact(defender.weapon, hit));
 
     [Fact]
     public void ClashStaggersTheDefenderThenRestoresOnSchedule()
@@ -52,7 +53,7 @@ public class ClashTests
         Collision ownWeapon = Host.Contact(attacker.weapon, impulse);
         foreach (Collision collision in new[] { otherLayer, noBody, noContacts, ownWeapon, Host.Contact(defender.weapon, new Vector3(0f, 0f, 4.9f)) })
         {
-            attacker.weapon.gameObject.SendMessage("OnCollisionEnter", collision);
+            Send(collision);
         }
         attacker.weapon.GetComponent<WeaponClashScript>().SetEnable(false);
         Strike(defender, impulse);
