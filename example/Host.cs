@@ -122,4 +122,19 @@ public static class Host
         }
         return part.AddComponent<Collider>();
     }
+
+    // A cuttable object that is not a body part.
+    public static Collider BuildCuttable()
+    {
+        Collider crate = new GameObject("Crate").AddComponent<Collider>();
+        crate.gameObject.AddComponent<CuttableObject>();
+        return crate;
+    }
+
+    public static BluntDamageDealer BuildDealer(BluntDamageType kind)
+    {
+        BluntDamageDealer dealer = new GameObject("Mace").AddComponent<BluntDamageDealer>();
+        dealer.bluntDamageType = kind;
+        return dealer;
+    }
 }

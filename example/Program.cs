@@ -15,9 +15,7 @@ Console.WriteLine($"Joint Elbow (legacy): force {PlayerJointHelpers.GetMaxForceF
 
 foreach (BluntDamageType kind in Enum.GetValues(typeof(BluntDamageType)))
 {
-    BluntDamageDealer dealer = new GameObject("Mace").AddComponent<BluntDamageDealer>();
-    dealer.bluntDamageType = kind;
-    Console.WriteLine($"Blunt {kind}: kinetic energy multiplier {BluntDamageHelpers.CalculateKineticEnergyMultiplier(dealer, 4f, 10f):F2}");
+    Console.WriteLine($"Blunt {kind}: kinetic energy multiplier {BluntDamageHelpers.CalculateKineticEnergyMultiplier(Host.BuildDealer(kind), 4f, 10f):F2}");
 }
 
 Blade blade = Host.BuildBlade();
@@ -29,8 +27,7 @@ Console.WriteLine($"Bone break at 4 m/s: {blade.CheckBoneBreak(bone.GetComponent
 
 Collider organ = Host.BuildPart("Organ", true, false, false);
 Collider flesh = Host.BuildPart("Flesh", false, false, true);
-Collider crate = new GameObject("Crate").AddComponent<Collider>();
-crate.gameObject.AddComponent<CuttableObject>();
+Collider crate = Host.BuildCuttable();
 foreach (Collider target in new[] { organ, bone, flesh, crate })
 {
     blade.HandleBladeCutStart(target, blade);

@@ -17,8 +17,7 @@ public class BladeTests
     {
         Collider organ = Host.BuildPart("Organ", true, false, false);
         Collider flesh = Host.BuildPart("Flesh", false, false, true);
-        Collider crate = new GameObject("Crate").AddComponent<Collider>();
-        crate.gameObject.AddComponent<CuttableObject>();
+        Collider crate = Host.BuildCuttable();
         foreach (Collider target in new[] { organ, flesh, crate })
         {
             blade.HandleBladeCutStart(target, blade);

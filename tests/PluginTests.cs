@@ -60,8 +60,6 @@ public class PluginTests
 
     private static float Multiplier(BluntDamageType kind, float mass)
     {
-        BluntDamageDealer dealer = new GameObject("Mace").AddComponent<BluntDamageDealer>();
-        dealer.bluntDamageType = kind;
-        return BluntDamageHelpers.CalculateKineticEnergyMultiplier(dealer, mass, 10f);
+        return BluntDamageHelpers.CalculateKineticEnergyMultiplier(Host.BuildDealer(kind), mass, 10f);
     }
 }
