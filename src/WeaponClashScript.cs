@@ -141,7 +141,7 @@ public class WeaponClashScript : MonoBehaviour
         float massScaledImpulse = Mathf.Clamp(impulse * (3.2f / Mathf.Log(otherRB.mass + 1f)), 1f, 100f);
 
         // With two hands the impulse is split inversely by distance: each hand's weight is the
-        // other hand's distance, so the hand nearer the hit point loses more strength.
+        // other hand's share of the two distances, so the hand nearer the hit point loses more.
         if (hands.Count == 2)
         {
             Hand handA = hands[0];
@@ -152,8 +152,8 @@ public class WeaponClashScript : MonoBehaviour
 
             float totalDist = distA + distB + 0.001f;
 
-            float weightA = distB; // give closer hand more weight
-            float weightB = distA;
+            float weightA = distB / totalDist; // give closer hand more weight
+            float weightB = distA / totalDist;
 
             float handDistance = Vector3.Distance(handA.transform.position, handB.transform.position);
 

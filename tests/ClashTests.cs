@@ -76,7 +76,7 @@ public class ClashTests
     }
 
     // Hands 0.5 apart scale the impulse by 2 - 0.6; each hand takes half, weighted by the
-    // other hand's distance, so the nearer hand loses more.
+    // other hand's share of the two distances, so the nearer hand loses more.
     [Fact]
     public void TwoHandsShareTheImpulseByTheOtherHandsDistance()
     {
@@ -84,8 +84,9 @@ public class ClashTests
         Vector3 hitPoint = Strike(defender, impulse).contacts[0].point;
         float nearer = Vector3.Distance(defender.hands[0].transform.position, hitPoint);
         float further = Vector3.Distance(defender.hands[1].transform.position, hitPoint);
-        Assert.Equal(100f - massScaled * 1.4f * further, defender.joints[8].currentPercent, 3);
-        Assert.Equal(100f - massScaled * 1.4f * nearer, defender.joints[12].currentPercent, 3);
+        float total = nearer + further + 0.001f;
+        Assert.Equal(100f - massScaled * 1.4f * further / total, defender.joints[8].currentPercent, 3);
+        Assert.Equal(100f - massScaled * 1.4f * nearer / total, defender.joints[12].currentPercent, 3);
     }
 
     // Lever (0.3, 0, 0.6) across the level impulse (0, 0, 100) gives torque 30: the hip loses 18,
