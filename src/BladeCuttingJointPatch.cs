@@ -73,7 +73,6 @@ public static class BladeCuttingJointPatch
             __instance.bladePenetrating = true;
             __instance.colliderTagName = collision.gameObject.tag;
 
-            Collider[] damageableCols = collision.GetComponents<Collider>();
             addPenetratingMethod.Invoke(__instance,
                 new object[] { hit, collision, iBlade, damageable.bladePaintables, damageable.GetCuttableGameObjects() }
             );

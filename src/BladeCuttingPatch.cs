@@ -40,7 +40,7 @@ public static class BladeCuttingPatch
             float linearSpeedSq = relativeVel.sqrMagnitude;
             Vector3 bladeAxis = __instance.bladeTriggerCollider.transform.up.normalized;
             float angularVelScalar = Vector3.Dot(relativeVel, bladeAxis);
-            float tangentialSpeed = Mathf.Abs(angularVelScalar) * 1f; // tune factor
+            float tangentialSpeed = Mathf.Abs(angularVelScalar);
             collisionMagnitude = linearSpeedSq + tangentialSpeed;
         }
 

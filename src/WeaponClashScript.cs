@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using System.Linq;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -159,7 +158,7 @@ public class WeaponClashScript : MonoBehaviour
 
             // Hands 0.4 apart give strength 0.5 and multiplier 1.5; hands 0.9 or more apart give
             // multiplier 1, so a wider grip is staggered less.
-            float totalStrength = Mathf.Clamp01((0.1f + handDistance) / 1f); // 0–1 range
+            float totalStrength = Mathf.Clamp01(0.1f + handDistance); // 0–1 range
 
             float impulseMultiplier = 2 - totalStrength;
 
@@ -321,8 +320,7 @@ public class WeaponClashScript : MonoBehaviour
     /// </summary>
     private void ApplyStaggerToHand(Hand hand, float reducePercent, Rigidbody otherRB, Vector3 hitPoint)
     {
-        var limbStrengths = hand.gameObject.GetComponentInParent<JointStrength>();
-        JointStrength wrist = limbStrengths;
+        JointStrength wrist = hand.gameObject.GetComponentInParent<JointStrength>();
         JointStrength elbow = wrist.gameObject.transform.parent.GetComponent<JointStrength>();
         JointStrength shoulder = elbow.gameObject.transform.parent.GetComponent<JointStrength>();
         JointStrength scapula = shoulder.gameObject.transform.parent.GetComponent<JointStrength>();
