@@ -36,19 +36,19 @@ public static class BladeCuttingPatch
             Vector3 weaponPointVelocity = __instance.weaponRigidbody.GetPointVelocity(hitPoint);
             Vector3 relativeVel = otherPointVelocity - weaponPointVelocity;
 
-            // Linear + tangential motion
+            // Linear + axial motion
             float linearSpeedSq = relativeVel.sqrMagnitude;
             Vector3 bladeAxis = __instance.bladeTriggerCollider.transform.up.normalized;
-            float angularVelScalar = Vector3.Dot(relativeVel, bladeAxis);
-            float tangentialSpeed = Mathf.Abs(angularVelScalar);
-            collisionMagnitude = linearSpeedSq + tangentialSpeed;
+            float axialVelocity = Vector3.Dot(relativeVel, bladeAxis);
+            float axialSpeed = Mathf.Abs(axialVelocity);
+            collisionMagnitude = linearSpeedSq + axialSpeed;
         }
 
-        float multiplier = !__instance.IsStabbing(collision)
+        float scaledMagnitude = !__instance.IsStabbing(collision)
             ? collisionMagnitude * __instance.slashBoneMultiplier
             : collisionMagnitude * __instance.stabBoneMultiplier;
 
-        if (multiplier > 9f)
+        if (scaledMagnitude > 9f)
         {
             __result = true;
             return false; // skip original

@@ -11,9 +11,9 @@ public static class CalculateKineticEnergyMultiplierPatch
 {
     private const float GLOBAL_BLUNT_MULTIPLIER = 0.33f;
     private const float BODYPART_COMPENSATION = 4f;
-    private const float BODYPARTLEG_COMPENSATION = 3f;
+    private const float ORGAN_COMPENSATION = 3f;
 
-    // Tell HarmonyX which method to patch without needing a direct type reference.
+    // Tell Harmony which method to patch without needing a direct type reference.
     static MethodBase TargetMethod()
     {
         // Resolve the type by name
@@ -36,7 +36,7 @@ public static class CalculateKineticEnergyMultiplierPatch
         if (type == BluntDamageType.Head)
             bodyPartMultiplier = BODYPART_COMPENSATION;
         else if (type == BluntDamageType.Organ)
-            bodyPartMultiplier = BODYPARTLEG_COMPENSATION;
+            bodyPartMultiplier = ORGAN_COMPENSATION;
 
         // Blunt energy is cut to 33%, head hits to 132% and organ hits to 99% of the game's value.
         float velocityMultiplier = Mathf.Clamp(GLOBAL_BLUNT_MULTIPLIER * bodyPartMultiplier, 0f, 10f);

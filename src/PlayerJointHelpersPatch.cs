@@ -14,7 +14,7 @@ public static class PlayerJointHelpersPatch
     {
         // Arms and legs are scaled by 0.6, e.g. shoulder and elbow 1400 become 840 and wrists 300
         // become 180.
-        float scapulaforeshoulderdivisor = 0.6f;
+        float limbMultiplier = 0.6f;
         float globalMultiplier = 1f;
 
         // Run your own logic instead
@@ -25,53 +25,53 @@ public static class PlayerJointHelpersPatch
         }
 
         // Joint types not listed fall back to 100.
-        float jointforce = 100;
+        float jointForce = 100;
 
         switch (jointType)
         {
             case JointType.Head:
-                jointforce = 2500;
+                jointForce = 2500;
                 break;
             case JointType.LowerWaist:
             case JointType.UpperWaist:
-                jointforce = 1500 * globalMultiplier;
+                jointForce = 1500 * globalMultiplier;
                 break;
             case JointType.Pelvis:
             case JointType.WholeBody:
-                jointforce = 1500 * globalMultiplier;
+                jointForce = 1500 * globalMultiplier;
                 break;
             case JointType.Scapula:
-                jointforce = 150;
+                jointForce = 150;
                 break;
 
             case JointType.Shoulder:
-                jointforce = 1400 * scapulaforeshoulderdivisor;
+                jointForce = 1400 * limbMultiplier;
                 break;
             case JointType.Elbow:
-                jointforce = 1400 * scapulaforeshoulderdivisor;
+                jointForce = 1400 * limbMultiplier;
                 break;
 
             case JointType.LeftHip:
             case JointType.RightHip:
-                jointforce = 800 * scapulaforeshoulderdivisor;
+                jointForce = 800 * limbMultiplier;
                 break;
             case JointType.LeftKnee:
             case JointType.RightKnee:
-                jointforce = 646 * scapulaforeshoulderdivisor;
+                jointForce = 646 * limbMultiplier;
                 break;
 
             case JointType.LeftAnkle:
             case JointType.RightAnkle:
-                jointforce = 476 * scapulaforeshoulderdivisor;
+                jointForce = 476 * limbMultiplier;
                 break;
 
             case JointType.LeftWrist:
             case JointType.RightWrist:
-                jointforce = 300 * scapulaforeshoulderdivisor;
+                jointForce = 300 * limbMultiplier;
                 break;
         }
 
-        __result = jointforce;
+        __result = jointForce;
         return false; // Skip original
     }
 
@@ -80,7 +80,7 @@ public static class PlayerJointHelpersPatch
     [HarmonyPrefix]
     public static bool GetMaxJointSpringForJointType_Prefix(JointType jointType, bool legacy, ref float __result)
     {
-        float scapulaforeshoulderdivisor = 1.4f;
+        float limbMultiplier = 1.4f;
         float globalMultiplier = 1f;
 
         // Run your own logic instead
@@ -110,26 +110,26 @@ public static class PlayerJointHelpersPatch
 
             case JointType.Shoulder:
             case JointType.Elbow:
-                jointSpring = 7000 * scapulaforeshoulderdivisor;
+                jointSpring = 7000 * limbMultiplier;
                 break;
 
             case JointType.LeftHip:
             case JointType.RightHip:
-                jointSpring = 4000 * scapulaforeshoulderdivisor;
+                jointSpring = 4000 * limbMultiplier;
                 break;
             case JointType.LeftKnee:
             case JointType.RightKnee:
-                jointSpring = 1700 * scapulaforeshoulderdivisor;
+                jointSpring = 1700 * limbMultiplier;
                 break;
 
             case JointType.LeftAnkle:
             case JointType.RightAnkle:
-                jointSpring = 1700 * scapulaforeshoulderdivisor;
+                jointSpring = 1700 * limbMultiplier;
                 break;
 
             case JointType.LeftWrist:
             case JointType.RightWrist:
-                jointSpring = 1000 * scapulaforeshoulderdivisor;
+                jointSpring = 1000 * limbMultiplier;
                 break;
         }
 

@@ -208,12 +208,12 @@ public class WeaponClashScript : MonoBehaviour
 
 
         JointStrength hipStrength = hip.GetComponent<JointStrength>();
-        var jointstrengths = hip.GetComponents<JointStrength>();
+        var jointStrengths = hip.GetComponents<JointStrength>();
         // Relies on component order on the hip: JointStrength and ConfigurableJoint entries 2 and
         // 3 are the left and right hip joints, and each joint's connected body holds the knee.
-        JointStrength hipJointLeftStrength = jointstrengths[2];
+        JointStrength hipJointLeftStrength = jointStrengths[2];
         JointStrength kneeLeftStrength = hip.GetComponents<ConfigurableJoint>()[2].connectedBody.GetComponent<JointStrength>();
-        JointStrength hipJointRightStrength = jointstrengths[3];
+        JointStrength hipJointRightStrength = jointStrengths[3];
         JointStrength kneeRightStrength = hip.GetComponents<ConfigurableJoint>()[3].connectedBody.GetComponent<JointStrength>();
 
         // Decrease strength
